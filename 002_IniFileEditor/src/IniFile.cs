@@ -121,9 +121,9 @@ namespace IniFileEditor {
                     if (sectionFound) {
                         // Key names are compared with leading ';' and whitespace removed on both
                         // sides, but case is kept. For example, ";iSize W=1280" matches a setting
-                        // named "iSize W" or ";iSize W".
+                        // named "iSize W" or ";iSize W". Blank lines are passed over.
                         string[] keyValue = line.Split(new[] { '=' });
-                        if (keyValue != null) {
+                        if (string.IsNullOrWhiteSpace(keyValue[0]) == false) {
                             string name = IniSetting.StripCommentCharacters(keyValue[0]);
                             if (name.Equals(IniSetting.StripCommentCharacters(iniSetting.Name))) {
                                 string newLine = string.Empty;

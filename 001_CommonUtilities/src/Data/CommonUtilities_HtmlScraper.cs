@@ -123,13 +123,13 @@ namespace CommonUtilities.Data
             Utilities.ThrowIfNullOrEmpty("searchKey", searchKey);
 
             string result = "(not found)";
-            // Stays zero when nothing matches, which is also the value for a match on the first
-            // line, so compare the result text with "(not found)" to tell the two apart.
+            // Stays zero when nothing matches.
             lineNumber = 0;
 
             List<string> lstText = Utilities.TextDataToList(this.Html, false);
 
-            int lineCount = 0;
+            // Line numbers start at one, as in the static overload.
+            int lineCount = 1;
             foreach (string line in lstText)
             {
                 if (!string.IsNullOrWhiteSpace(line))
@@ -139,8 +139,6 @@ namespace CommonUtilities.Data
                     if (line.Trim().ToLower().Contains(searchKey.Trim().ToLower()))
                     {
                         result = line.Trim();
-                        // This overload counts lines from zero, while the static overload counts
-                        // from one: a match on the third line gives 2 here and 3 there.
                         lineNumber = lineCount;
                         // Only the first matching line is returned.
                         break;

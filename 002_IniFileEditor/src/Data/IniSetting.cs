@@ -39,11 +39,12 @@ namespace IniFileEditor.Data {
         }
         /// <summary>
         /// Reads the type from the first letter of Name, e.g. "bEnabled" gives Boolean and "uSize"
-        /// gives Long. A disabled name starts with ';' and so reports String.
+        /// gives Long. A disabled name is read after its ';', so ";bEnabled" also gives Boolean.
         /// </summary>
         public SystemType DataType {
             get {
-                switch (Name.Substring(0, 1).ToLower()) {
+                string name = StripCommentCharacters(Name);
+                switch (name.Substring(0, Math.Min(1, name.Length)).ToLower()) {
                     case "b":
                         return SystemType.Boolean;
                     case "i":
