@@ -4,6 +4,7 @@
  * Usage: Example.exe [text] [folder]
  */
 using System;
+using System.Collections.Generic;
 using CommonUtilities;
 
 namespace CommonUtilities.Example {
@@ -12,7 +13,7 @@ namespace CommonUtilities.Example {
             string text = args.Length > 0 ? args[0] : "[Display]\niSize W=1280\n\nbFull Screen=1";
             string folder = args.Length > 1 ? args[1] : Environment.CurrentDirectory;
 
-            Console.WriteLine("Lines: " + string.Join(" | ", Utilities.TextDataToList(text, true)));
+            Console.WriteLine("Lines: " + string.Join(" | ", Utilities.TextDataToList(text, true) ?? new List<string>()));
             string passKey = Utilities.GenerateAPassKey("example");
             string encrypted = Utilities.Encrypt(text, passKey);
             Console.WriteLine("Encrypted: " + encrypted);
