@@ -56,6 +56,9 @@ namespace CommonUtilities {
 
             [DllImport("User32.dll")]
             public static extern int DestroyIcon(IntPtr hIcon);
+
+            [DllImport("gdi32.dll")]
+            internal static extern bool DeleteObject(IntPtr hObject);
         }
 
         private const int _maxHeight = 92;
@@ -548,8 +551,13 @@ namespace CommonUtilities {
             float width = image.Height;
             GetAspectRatioDimensions(ref width, ref height, _maxHeight);
             using(Bitmap newImage = ResizeImageToBitMap(image, (int)height, (int)width)) {
-
-                bitMap = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(newImage.GetHbitmap(), IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromWidthAndHeight((int)height, (int)width));
+                IntPtr hBitmap = newImage.GetHbitmap();
+                try {
+                    bitMap = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromWidthAndHeight((int)height, (int)width));
+                }
+                finally {
+                    Win32.DeleteObject(hBitmap);
+                }
             }
             return bitMap;
         }
@@ -574,12 +582,10 @@ namespace CommonUtilities {
         }
 
         public static bool ConvertImageToIcon(string souceImageFilePath, string convertedImageFilePath, int size, bool keepAspectRatio = false) {
-            FileStream inputStream = new FileStream(souceImageFilePath, FileMode.Open);
-            FileStream outputStream = new FileStream(convertedImageFilePath, FileMode.OpenOrCreate);
-            bool result = ConvertImageToIcon(inputStream, outputStream, size, keepAspectRatio);
-            inputStream.Close();
-            outputStream.Close();
-            return result;
+            using(FileStream inputStream = new FileStream(souceImageFilePath, FileMode.Open))
+            using(FileStream outputStream = new FileStream(convertedImageFilePath, FileMode.Create)) {
+                return ConvertImageToIcon(inputStream, outputStream, size, keepAspectRatio);
+            }
         }
 
         public static bool ConvertImageToIcon(Stream inputStream, Stream outputStream, int size, bool keepAspectRatio = false) {
@@ -666,7 +672,9 @@ namespace CommonUtilities {
                     }
                 }
                 if(hIcons[0] != IntPtr.Zero) {
-                    hiResIcon = Icon.FromHandle(hIcons[0]);
+                    // The copy owns its own handle, so the extracted one is destroyed here.
+                    hiResIcon = (Icon)Icon.FromHandle(hIcons[0]).Clone();
+                    Win32.DestroyIcon(hIcons[0]);
                 }
             }
 
@@ -1062,8 +1070,12 @@ namespace CommonUtilities {
         public static bool CanCreateFile(string filePath) {
             bool success = false;
             try {
+                // An existing file is only opened for writing, so its content is kept.
                 if(File.Exists(filePath)) {
-                    File.Delete(filePath);
+                    using(new FileStream(filePath, FileMode.Open, FileAccess.ReadWrite)) {
+                        success = true;
+                    }
+                    return success;
                 }
 
                 using(FileStream stream = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite)) {
@@ -1405,7 +1417,7 @@ namespace CommonUtilities {
         }
 
         public static double ConvertCelsiusToFahrenheit(double c) {
-            return (int)(1.8 * c) + 32;
+            return 1.8 * c + 32;
         }
 
         public static void LogErrorMessage(string message) {
@@ -1493,19 +1505,14 @@ namespace CommonUtilities {
                     }
                     stream.WriteLine();
 
-                    PropertyInfo[] propertyInfos = dataGrid.Items[0].GetType().GetProperties();
-                    List<string> propertyList = new List<string>();
-                    foreach(var property in propertyInfos) {
-                        propertyList.Add(property.Name);
-                    }
-
                     for(int i = 0; i < dataGrid.Items.Count; i++) {
                         for(int j = 0; j < dataGrid.Columns.Count; j++) {
                             if(dataGrid.Columns[j].Visibility == System.Windows.Visibility.Visible) {
-                                PropertyInfo propertyInfo = dataGrid.Items[i].GetType().GetProperty(propertyList[j]);
+                                // Each column reads the property it is bound to, in the grid's own column order.
+                                PropertyInfo propertyInfo = dataGrid.Items[i].GetType().GetProperty(dataGrid.Columns[j].SortMemberPath ?? string.Empty);
                                 string cellValue = string.Empty;
                                 if(propertyInfo != null) {
-                                    cellValue = propertyInfo.GetValue(dataGrid.Items[i], null).ToString();
+                                    cellValue = Convert.ToString(propertyInfo.GetValue(dataGrid.Items[i], null));
                                 }
                                 if(!string.IsNullOrWhiteSpace(cellValue)) {
                                     stream.Write(cellValue + "\t");
@@ -1625,7 +1632,8 @@ namespace CommonUtilities {
 
             Uri uriResult;
             Uri.TryCreate(url, UriKind.Absolute, out uriResult);
-            if(uriResult == null) {
+            // Only an HTTP or HTTPS address can be checked with a HEAD request.
+            if(uriResult == null || (uriResult.Scheme != Uri.UriSchemeHttp && uriResult.Scheme != Uri.UriSchemeHttps)) {
                 return false;
             }
 
@@ -1634,10 +1642,11 @@ namespace CommonUtilities {
                 webRequest.Timeout = 5000; // miliseconds
                 webRequest.Method = "HEAD";
 
-                var webResponse = webRequest.GetResponse() as HttpWebResponse;
-                var statusCode = (int)webResponse.StatusCode;
-                if(statusCode.IsBetween(100, 400)) // Good range
-                    isValid = true;
+                using(var webResponse = webRequest.GetResponse() as HttpWebResponse) {
+                    var statusCode = (int)webResponse.StatusCode;
+                    if(statusCode.IsBetween(100, 400)) // Good range
+                        isValid = true;
+                }
             }
             catch(WebException) {
                 isValid = false;
@@ -1741,6 +1750,7 @@ namespace CommonUtilities {
             List<string> messages = new List<string>();
             if(exception.InnerException != null) {
                 messages.Add(exception.InnerException.Message);
+                messages.AddRange(AllInnerMessages(exception.InnerException));
             }
             return messages;
         }

@@ -99,7 +99,7 @@ namespace CommonUtilities.Tests {
             Assert.True(5.IsBetween(1, 5));
             Assert.False(6.IsBetween(1, 5));
             Assert.True(" ".IsNullOrWhiteSpace());
-            Assert.Equal(98, Utilities.ConvertCelsiusToFahrenheit(37));
+            Assert.Equal(99.5, Utilities.ConvertCelsiusToFahrenheit(37.5), 10);
         }
 
         [Fact]
@@ -178,6 +178,8 @@ namespace CommonUtilities.Tests {
             Assert.True(Utilities.CanCreateFile(Path.Combine(_folder, "new.tmp")));
             Assert.False(File.Exists(Path.Combine(_folder, "new.tmp")));
             Assert.False(Utilities.CanCreateFile(Path.Combine(_folder, "missing", "new.tmp")));
+            Assert.True(Utilities.CanCreateFile(Path.Combine(_folder, "a.ini")));
+            Assert.Equal("12345", File.ReadAllText(Path.Combine(_folder, "a.ini")));
 
             TreeNode root = Utilities.ListDirectory(_folder);
             Assert.Equal(new[] { "sub", "a.ini" }, root.Nodes.Cast<TreeNode>().Select(n => n.Text));

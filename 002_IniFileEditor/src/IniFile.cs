@@ -158,10 +158,14 @@ namespace IniFileEditor {
                         File.WriteAllLines(_filePath, fileLines);
                     } catch (Exception exception) {
                         // On a failed write the copy is put back, the error is shown and the _SAVE
-                        // file is left in place. The setting object has already been flipped at
-                        // this point.
+                        // file is left in place. The setting is flipped back to match the file.
                         returnValue = false;
                         RestoreEmergencyBackup();
+                        if (iniSetting.IsDisabled) {
+                            iniSetting.Enable();
+                        } else {
+                            iniSetting.Disable();
+                        }
                         MessageBox.Show(string.Format("ToggleComment()时遇到错误：\r\n {0}", exception.Message),
                                         "禁止时遇到错误",
                                         MessageBoxButtons.OK,

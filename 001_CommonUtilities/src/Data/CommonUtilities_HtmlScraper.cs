@@ -83,7 +83,8 @@ namespace CommonUtilities.Data
         public void GetHtml()
         {
             // Failures are not thrown; the exception text goes to ErrorMessage and Html keeps its
-            // previous value, which is empty before any successful download.
+            // previous value, which is empty before any successful download. A success clears an
+            // earlier ErrorMessage.
             try
             {
                 using (WebClient wc = new WebClient())
@@ -102,6 +103,7 @@ namespace CommonUtilities.Data
                     // DownloadString blocks until the whole response is read, so this runs
                     // synchronously on the caller's thread.
                     this.Html = wc.DownloadString(this.Url);
+                    this.ErrorMessage = string.Empty;
                 }
             }
             catch (Exception ex)
