@@ -65,7 +65,7 @@ namespace CommonUtilities {
         private const int _maxWidth = 67;
         private const string ArgumentNullExceptionMessage = "Parameter cannot be null or empty";
         private const string ArgumentNullCollectionMessage = "Collection cannot be null or empty";
-        public static string PassKey = CommonUtilities.Utilities.GenerateAPassKey("PASSKEY_PLACEHOLDER");
+        public static string PassKey = GenerateAPassKey("PASSKEY_PLACEHOLDER");
         public const int Mebibyte = 1048576;
         public const int Kibibyte = 1024;
         private static Random random = new Random();
@@ -504,10 +504,10 @@ namespace CommonUtilities {
             }
             if(source == null) {
                 source = GetBitmapSourceFromBitmap(CommonUtilities.Properties.Resources.FileNotFound);
-                float height = (float)source.Width;
-                float width = (float)source.Height;
-                GetAspectRatioDimensions(ref width, ref height, _maxHeight);
-                System.Windows.Media.ScaleTransform scaleTransform = new ScaleTransform(height / source.Width, width / source.Height);
+                float width = (float)source.Width;
+                float height = (float)source.Height;
+                GetAspectRatioDimensions(ref height, ref width, _maxHeight);
+                System.Windows.Media.ScaleTransform scaleTransform = new ScaleTransform(width / source.Width, height / source.Height);
                 System.Windows.Media.Imaging.TransformedBitmap transformedBitmap = new System.Windows.Media.Imaging.TransformedBitmap();
                 transformedBitmap.BeginInit();
                 transformedBitmap.Source = source;
@@ -547,13 +547,13 @@ namespace CommonUtilities {
 
         private static BitmapSource ResizeImageToBitMapSource(System.Drawing.Image image) {
             BitmapSource bitMap = null;
-            float height = image.Width;
-            float width = image.Height;
-            GetAspectRatioDimensions(ref width, ref height, _maxHeight);
-            using(Bitmap newImage = ResizeImageToBitMap(image, (int)height, (int)width)) {
+            float width = image.Width;
+            float height = image.Height;
+            GetAspectRatioDimensions(ref height, ref width, _maxHeight);
+            using(Bitmap newImage = ResizeImageToBitMap(image, (int)width, (int)height)) {
                 IntPtr hBitmap = newImage.GetHbitmap();
                 try {
-                    bitMap = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromWidthAndHeight((int)height, (int)width));
+                    bitMap = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromWidthAndHeight((int)width, (int)height));
                 }
                 finally {
                     Win32.DeleteObject(hBitmap);
@@ -684,11 +684,11 @@ namespace CommonUtilities {
         private static void GetAspectRatioDimensions(ref float height, ref float width, int max) {
             if(height > max || width > max) {
                 if(height > width) {
-                    width = (max / (float)height) * width;
+                    width = (max / height) * width;
                     height = max;
                 }
                 if(width > max) {
-                    height = (max / (float)width) * height;
+                    height = (max / width) * height;
                     width = max;
                 }
             }
@@ -966,18 +966,18 @@ namespace CommonUtilities {
             return isDirectory;
         }
 
-        private static void GetDirectoryFileCount(string rootFolderPath, ref double size) {
+        private static void GetDirectoryFileCount(string rootFolderPath, ref double count) {
             if(IsDirectory(rootFolderPath)) {
                 var di = new DirectoryInfo(rootFolderPath);
 
                 try {
                     foreach(var file in di.GetFiles()) {
-                        size = size + 1;
+                        count = count + 1;
                     }
 
                     foreach(var directory in Directory.GetDirectories(rootFolderPath)) {
                         try {
-                            GetDirectoryFileCount(directory, ref size);
+                            GetDirectoryFileCount(directory, ref count);
                         }
                         catch(UnauthorizedAccessException) { }
                     }
@@ -994,9 +994,9 @@ namespace CommonUtilities {
         }
 
         public static double GetDirectoryFileCount(string filePath) {
-            double fileSize = 0;
-            GetDirectoryFileCount(filePath, ref fileSize);
-            return fileSize;
+            double fileCount = 0;
+            GetDirectoryFileCount(filePath, ref fileCount);
+            return fileCount;
         }
 
         public static List<string> GetAvailableDriveList() {
@@ -1129,14 +1129,14 @@ namespace CommonUtilities {
                 openFileDialog.InitialDirectory = @"C:\";
             }
 
-            string exeFilePath = string.Empty;
+            string filePath = string.Empty;
 
             DialogResult result = openFileDialog.ShowDialog();
             if(result == System.Windows.Forms.DialogResult.OK) {
-                exeFilePath = openFileDialog.FileName;
+                filePath = openFileDialog.FileName;
             }
 
-            return exeFilePath;
+            return filePath;
         }
 
         public static string BrowseForFolder(string initialFolder) {
@@ -1162,13 +1162,13 @@ namespace CommonUtilities {
 
         public static List<string> TextDataToList(string data, bool removeEmptyLines) {
             List<string> items = null;
-            char[] newSpliterLine = new[] { '\r', '\n' };
+            char[] lineSeparators = new[] { '\r', '\n' };
             if(!string.IsNullOrWhiteSpace(data)) {
                 if(removeEmptyLines) {
-                    items = data.Split(newSpliterLine, StringSplitOptions.RemoveEmptyEntries).Where(s => !string.IsNullOrWhiteSpace(s)).ToList();
+                    items = data.Split(lineSeparators, StringSplitOptions.RemoveEmptyEntries).Where(s => !string.IsNullOrWhiteSpace(s)).ToList();
                 }
                 else {
-                    items = data.Split(newSpliterLine).ToList();
+                    items = data.Split(lineSeparators).ToList();
                 }
             }
 
@@ -1177,12 +1177,12 @@ namespace CommonUtilities {
 
         public static System.Drawing.Color ColorFromSolidColorBrush(SolidColorBrush solidBrushColor) {
             Color color = solidBrushColor.Color;
-            return System.Drawing.Color.FromArgb(color.R, solidBrushColor.Color.G, solidBrushColor.Color.B);
+            return System.Drawing.Color.FromArgb(color.R, color.G, color.B);
         }
 
         public static SolidColorBrush MediaColorFromMediaBrush(Brush brush) {
-            SolidColorBrush moveColor = (SolidColorBrush)new BrushConverter().ConvertFromString(brush.ToString());
-            return moveColor;
+            SolidColorBrush solidColorBrush = (SolidColorBrush)new BrushConverter().ConvertFromString(brush.ToString());
+            return solidColorBrush;
         }
 
         public static Brush MediaBrushFromSolidColorBrush(SolidColorBrush solidColorBrush) {
@@ -1389,16 +1389,16 @@ namespace CommonUtilities {
                     using(Microsoft.Win32.RegistryKey sk = rk.OpenSubKey(skName)) {
                         try {
                             string displayName = string.Empty;
-                            object value0 = sk.GetValue("DisplayName");
-                            if(value0 != null) {
-                                displayName = value0.ToString();
+                            object displayNameValue = sk.GetValue("DisplayName");
+                            if(displayNameValue != null) {
+                                displayName = displayNameValue.ToString();
                             }
 
                             if(!string.IsNullOrWhiteSpace(displayName)) {
                                 string displayVersion = "N\\A";
-                                object value1 = sk.GetValue("DisplayVersion");
-                                if(value1 != null) {
-                                    displayVersion = value1.ToString();
+                                object displayVersionValue = sk.GetValue("DisplayVersion");
+                                if(displayVersionValue != null) {
+                                    displayVersion = displayVersionValue.ToString();
                                 }
 
                                 installedApps.Add(new InstalledApp { DisplayName = displayName, DisplayVersion = displayVersion });
@@ -1548,7 +1548,7 @@ namespace CommonUtilities {
                 using(var stream = new StreamWriter(filePath)) {
                     for(int i = 0; i < dataGridView.Columns.Count; i++) {
                         if(dataGridView.Columns[i].Visible) {
-                            stream.Write(dataGridView.Columns[i].HeaderText.ToString().ToUpper() + "\t");
+                            stream.Write(dataGridView.Columns[i].HeaderText.ToUpper() + "\t");
                         }
                     }
                     stream.WriteLine();
@@ -1595,7 +1595,7 @@ namespace CommonUtilities {
                 var columnNames = propertyInfo.ToArray();
                 using(TextWriter tw = new StreamWriter(filePath)) {
                     for(var i = 0; i < columnNames.Length; i++) {
-                        tw.Write(columnNames[i].ToString().ToUpper() + "\t");
+                        tw.Write(columnNames[i].ToUpper() + "\t");
                     }
                     tw.WriteLine();
 
@@ -1662,7 +1662,7 @@ namespace CommonUtilities {
             ThrowIfNullOrEmpty("domain", domain);
 
             CredentialCache credCachePermission = new CredentialCache();
-            credCachePermission.Add(new Uri(url), "Basic", new NetworkCredential(userId, CommonUtilities.Utilities.Decrypt(encryptedPassword, CommonUtilities.Utilities.PassKey), domain));
+            credCachePermission.Add(new Uri(url), "Basic", new NetworkCredential(userId, Decrypt(encryptedPassword, PassKey), domain));
             return credCachePermission;
         }
 

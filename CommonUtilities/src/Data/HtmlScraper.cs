@@ -128,11 +128,11 @@ namespace CommonUtilities.Data
             // Stays zero when nothing matches.
             lineNumber = 0;
 
-            List<string> lstText = Utilities.TextDataToList(this.Html, false);
+            List<string> lines = Utilities.TextDataToList(this.Html, false);
 
             // Line numbers start at one, as in the static overload.
             int lineCount = 1;
-            foreach (string line in lstText)
+            foreach (string line in lines)
             {
                 if (!string.IsNullOrWhiteSpace(line))
                 {
@@ -167,11 +167,11 @@ namespace CommonUtilities.Data
 
             List<HtmlSearchResult> results = new List<HtmlSearchResult>();
 
-            List<string> lstText = Utilities.TextDataToList(html, false);
+            List<string> lines = Utilities.TextDataToList(html, false);
 
             // Line numbers here start at one.
             int lineCount = 1;
-            foreach (string line in lstText)
+            foreach (string line in lines)
             {
                 if (!string.IsNullOrWhiteSpace(line))
                 {
