@@ -33,10 +33,10 @@ namespace IniFileEditor {
                 return;
             // DoubleBuffered is protected on Control, so it is reached by reflection on the base
             // type. This lets the helper work for any derived control.
-            PropertyInfo PropertyInfo = typeof(Control).GetProperty("DoubleBuffered",
+            PropertyInfo propertyInfo = typeof(Control).GetProperty("DoubleBuffered",
                                                                     BindingFlags.NonPublic |
                                                                     BindingFlags.Instance);
-            PropertyInfo.SetValue(control, true, null);
+            propertyInfo.SetValue(control, true, null);
 
         }
 

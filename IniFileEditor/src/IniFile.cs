@@ -60,12 +60,12 @@ namespace IniFileEditor {
             Utilities.ThrowIfNullOrEmpty("name", iniSetting.Name);
             StringBuilder buffer = new StringBuilder(256);
             string defaultValue = string.Empty;
-            int result = GetPrivateProfileString(iniSetting.Section,
-                                                 iniSetting.Name,
-                                                 defaultValue,
-                                                 buffer,
-                                                 256,
-                                                 _filePath);
+            GetPrivateProfileString(iniSetting.Section,
+                                    iniSetting.Name,
+                                    defaultValue,
+                                    buffer,
+                                    256,
+                                    _filePath);
             return buffer.ToString();
         }
         /// <summary>
@@ -76,10 +76,10 @@ namespace IniFileEditor {
             Utilities.ThrowIfNullOrEmpty("section", iniSetting.Section);
             Utilities.ThrowIfNullOrEmpty("name", iniSetting.Name);
             Utilities.ThrowIfNullOrEmpty("value", iniSetting.Value);
-            long result = WritePrivateProfileString(iniSetting.Section,
-                                                    iniSetting.Name,
-                                                    iniSetting.Value,
-                                                    _filePath);
+            WritePrivateProfileString(iniSetting.Section,
+                                      iniSetting.Name,
+                                      iniSetting.Value,
+                                      _filePath);
         }
         /// <summary>
         /// Passes null as the value, so the API removes the whole key line while the section header
@@ -88,10 +88,10 @@ namespace IniFileEditor {
         public void Delete(IniSetting iniSetting) {
             Utilities.ThrowIfNullOrEmpty("section", iniSetting.Section);
             Utilities.ThrowIfNullOrEmpty("name", iniSetting.Name);
-            long result = WritePrivateProfileString(iniSetting.Section,
-                                                    iniSetting.Name,
-                                                    null,
-                                                    _filePath);
+            WritePrivateProfileString(iniSetting.Section,
+                                      iniSetting.Name,
+                                      null,
+                                      _filePath);
         }
         /// <summary>
         /// Flips one setting between active and commented-out by editing the file text, because the
@@ -106,7 +106,7 @@ namespace IniFileEditor {
             int lineCount = 0;
             bool sectionFound = false;
             bool foundInFile = false;
-            bool returnValue = true;
+            bool writeSucceeded = true;
             string[] fileLines = File.ReadAllLines(_filePath);
             if (fileLines.IsNullOrEmpty() == false) {
                 foreach (var line in fileLines) {
@@ -159,7 +159,7 @@ namespace IniFileEditor {
                     } catch (Exception exception) {
                         // On a failed write the copy is put back, the error is shown and the _SAVE
                         // file is left in place. The setting is flipped back to match the file.
-                        returnValue = false;
+                        writeSucceeded = false;
                         RestoreEmergencyBackup();
                         if (iniSetting.IsDisabled) {
                             iniSetting.Enable();
@@ -171,7 +171,7 @@ namespace IniFileEditor {
                                         MessageBoxButtons.OK,
                                         MessageBoxIcon.Hand);
                     }
-                    if (returnValue == true) {
+                    if (writeSucceeded == true) {
                         RemoveEmergencyBackup();
                     }
                 } else {

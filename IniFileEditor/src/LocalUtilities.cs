@@ -43,7 +43,7 @@ namespace IniFileEditor {
             MessageBox.Show(message, "Ach du lieben!!!", MessageBoxButtons.OK, MessageBoxIcon.Hand);
         }
         public static bool IsValidSection(string section) {
-            bool bIsValidSection = false;
+            bool isValidSection = false;
             if (string.IsNullOrWhiteSpace(section) == false) {
                 // Spaces are removed before testing, so "[ Display ]" counts. The length check
                 // needs at least one character between the brackets, rejecting "[]". A line with
@@ -51,29 +51,29 @@ namespace IniFileEditor {
                 section = section.Replace(" ", "");
                 if (section.Length > 2) {
                     if (section.StartsWith("[") && section.EndsWith("]")) {
-                        bIsValidSection = true;
+                        isValidSection = true;
                     }
                 }
             }
-            return bIsValidSection;
+            return isValidSection;
         }
         public static string DetectGame(string filePath) {
-            string _game = string.Empty;
+            string game = string.Empty;
             // Tests names in a fixed order with case-sensitive Contains anywhere in the path, so
             // the first hit wins. For example, "D:\Skyrim\Oblivion.ini" gives Skyrim. With no hit
             // the result is the empty string.
             if (string.IsNullOrWhiteSpace(filePath) == false) {
                 if (filePath.Contains("Skyrim")) {
-                    _game = "Skyrim";
+                    game = "Skyrim";
                 } else if (filePath.Contains("Fallout3")) {
-                    _game = "Fallout3";
+                    game = "Fallout3";
                 } else if (filePath.Contains("FalloutNV")) {
-                    _game = "FalloutNV";
+                    game = "FalloutNV";
                 } else if (filePath.Contains("Oblivion")) {
-                    _game = "Oblivion";
+                    game = "Oblivion";
                 }
             }
-            return _game;
+            return game;
         }
 
         /// <summary>

@@ -71,7 +71,7 @@ namespace IniFileEditor.Data {
         public static string StripCommentCharacters(string name) {
             Utilities.ThrowIfNullOrEmpty("name", name);
             // Trims whitespace first, then drops all leading ';', e.g. " ;;iSize" becomes "iSize".
-            return name.Trim().TrimStart(IniCommentCharacter.ToCharArray()[0]);
+            return name.Trim().TrimStart(IniCommentCharacter[0]);
         }
         public static string StripSectionBrackets(string name) {
             Utilities.ThrowIfNullOrEmpty("name", name);

@@ -10,13 +10,11 @@ namespace IniFileEditor.Data {
         public int Compare(object x, object y) {
             const int KEY = 0;
             const int VALUE = 1;
-            int result;
             ListViewItem listViewX = (ListViewItem)x;
             ListViewItem listViewY = (ListViewItem)y;
             // Keys "a"/"10" and "a"/"9" compare as "a10" against "a9", so "a10" sorts first.
-            result = String.Compare(listViewX.SubItems[KEY].Text + listViewX.SubItems[VALUE].Text,
-                                    listViewY.SubItems[KEY].Text + listViewY.SubItems[VALUE].Text);
-            return result;
+            return String.Compare(listViewX.SubItems[KEY].Text + listViewX.SubItems[VALUE].Text,
+                                  listViewY.SubItems[KEY].Text + listViewY.SubItems[VALUE].Text);
         }
     }
 }
