@@ -86,15 +86,14 @@ namespace CommonUtilities
         /// <summary>
         /// Definition of _Equals
         /// </summary>
-        /// <param name="x"><paramref name="x"/>StartsWith the value of <paramref name="y"/></param>
-        /// <param name="y"><paramref name="x"/>The value at the beginning of <paramref name="x"/></param>
-        /// <returns>Value of x.StartsWith(y)</returns>
-        bool IEqualityComparer<string>.Equals(string y, string x)
+        /// <param name="x"><paramref name="x"/>The value at the beginning of <paramref name="y"/></param>
+        /// <param name="y"><paramref name="y"/>StartsWith the value of <paramref name="x"/></param>
+        /// <returns>Value of y.StartsWith(x)</returns>
+        bool IEqualityComparer<string>.Equals(string x, string y)
         {
-            // The parameters are declared in swapped order, so this tests whether the second
-            // argument starts with the first: Equals("ab", "abc") is true, Equals("abc", "ab") is
-            // false.
-            return x.StartsWith(y, StringComparison.OrdinalIgnoreCase);
+            // Tests whether the second argument starts with the first: Equals("ab", "abc") is
+            // true, Equals("abc", "ab") is false.
+            return y.StartsWith(x, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>
